@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using System.IO;
 using ZedGraph;
 using System.Threading;
+using Label = System.Windows.Forms.Label;
 
 namespace DataCollectionSystem
 {
@@ -234,6 +235,7 @@ namespace DataCollectionSystem
             this.zedGraphControl1.ZoomModifierKeys = Keys.None;
             this.zedGraphControl1.ZoomModifierKeys2 = Keys.None;
             this.zedGraphControl1.ZoomStepFraction = 0.1D;
+            this.zedGraphControl1.ContextMenuBuilder += (sender, menuStrip, mousePt, objState) => this.zedGraphControl1_ContextMenuBuilder(sender, menuStrip, mousePt);
             // 
             // groupBox4
             // 
@@ -864,7 +866,7 @@ namespace DataCollectionSystem
                     list3.RemoveAt(0);
                 }
             }
-            x = 0;
+            addX = 0;
             this.zedGraphControl1.Invalidate();
         }
 

@@ -44,6 +44,7 @@ namespace DataCollectionSystem.DLL
             {
                 clientSocket.Shutdown(SocketShutdown.Both);      //禁用Socket的發送和接收
                 clientSocket.Close();                            //關閉Socket，并釋放所有的內存
+                IPConnect = 0;
             }
         }
         /// <param name="rangeValue">
@@ -398,7 +399,7 @@ namespace DataCollectionSystem.DLL
             // Writes two registers starting at 0x0024. The byte count is 4, and bit1 and bit2 go
             // in the low byte of each register, with the high bytes left at 0.
             byt[8] = 0x00; byt[9] = 0x24; byt[10] = 0x00; byt[11] = 0x02;
-            byt[12] = 0x04; byt[13] = bit1; byt[14] = 0x00; byt[15] = 0x00;
+            byt[12] = 0x04; byt[13] = 0x00; byt[14] = bit1; byt[15] = 0x00;
             byt[16] = bit2;
 
             try
