@@ -73,7 +73,7 @@ namespace EM9118Board
                 return null;
             int function = request[7];
             int address = (request[8] << 8) | request[9];
-            int count = (request[10] << 8) | request[11];
+            int count = (request[10] << 8) | request[11]; // the value, for 0x06
             byte[] pdu;
             lock (Registers)
             {
