@@ -7,6 +7,7 @@
  * - what is set reads back: digital IO, PWM's real frequency and duty (equal to the request),
  *   the channels that go into the FIFO, and the FIFO channel counts and group byte count;
  *   DA, IO direction and the AD, trigger and counter modes are taken and not kept;
+ * - counters and encoders stand still at 0;
  * - AD input n (1..6) holds the fixed code 0x8000 + n * 0x800; a code is worth
  *   (code - 0x8000) * 10 / 32768 V (range +-10 V);
  * - buffered sampling repeats one group while started: the AD codes of the channels in the
@@ -23,9 +24,7 @@
 
 static unsigned char io_status[IO_COUNT], io_in_fifo;
 static int ad_in_fifo[AD_COUNT], ct_in_fifo[CT_COUNT], ec_in_fifo[EC_COUNT];
-static int ec_ab[EC_COUNT], running;
-static short ec_z[EC_COUNT];
-static unsigned int ct_code[CT_COUNT];
+static int running;
 static double ct_base_ms[CT_COUNT];
 
 static unsigned short ad_code(int ch) { return (unsigned short)(0x8000 + ch * 0x800); }
@@ -60,11 +59,11 @@ int EM9118_PwmSetPulse(int dev, int ch, double freq, double duty, double *realFr
 }
 int EM9118_PwmStartOrStopAll(int dev, unsigned char startOrStop, int timeout) { return 0; }
 
-int EM9118_EcClear(int dev, int ch, int timeout) { ec_ab[ch % EC_COUNT] = 0; ec_z[ch % EC_COUNT] = 0; return 0; }
+int EM9118_EcClear(int dev, int ch, int timeout) { return 0; }
 int EM9118_EcReadCodeAll(int dev, int *ab, short *z, int timeout)
 {
-    memcpy(ab, ec_ab, sizeof ec_ab);
-    memcpy(z, ec_z, sizeof ec_z);
+    memset(ab, 0, EC_COUNT * sizeof *ab);
+    memset(z, 0, EC_COUNT * sizeof *z);
     return 0;
 }
 
@@ -83,7 +82,7 @@ int EM9118_CtSetFreqBase(int dev, int ch, double freqBase_ms, double real_ms, in
     ct_base_ms[ch % CT_COUNT] = freqBase_ms;
     return 0;
 }
-int EM9118_CtReadCodeAll(int dev, unsigned int *code, int timeout) { memcpy(code, ct_code, sizeof ct_code); return 0; }
+int EM9118_CtReadCodeAll(int dev, unsigned int *code, int timeout) { memset(code, 0, CT_COUNT * sizeof *code); return 0; }
 /* With a base period set the value is a frequency in Hz (counts per period), else the count. */
 int EM9118_CtCodeToValue(int dev, int ch, unsigned int code, double *value)
 {
@@ -91,7 +90,7 @@ int EM9118_CtCodeToValue(int dev, int ch, unsigned int code, double *value)
     *value = base > 0 ? code * 1000.0 / base : code;
     return 0;
 }
-int EM9118_CtClear(int dev, int ch, int timeout) { ct_code[ch % CT_COUNT] = 0; return 0; }
+int EM9118_CtClear(int dev, int ch, int timeout) { return 0; }
 
 int EM9118_AdSetChRange(int dev, int beginNo, int endNo, int timeout) { return 0; }
 int EM9118_AdSetEndMode(int dev, int endMode, int timeout) { return 0; }
@@ -121,8 +120,8 @@ int EM9118_HcReadData(int dev, int byteCount, signed char *buffer, int *realByte
     int size = group_bytes(), done = 0;
     while (running && size > 0 && done + size <= byteCount) {
         for (int i = 0; i < AD_COUNT; i++) if (ad_in_fifo[i]) { put(buffer + done, ad_code(i + 1), 2); done += 2; }
-        for (int i = 0; i < CT_COUNT; i++) if (ct_in_fifo[i]) { put(buffer + done, ct_code[i], 4); done += 4; }
-        for (int i = 0; i < EC_COUNT; i++) if (ec_in_fifo[i]) { put(buffer + done, (unsigned int)ec_ab[i], 4); done += 4; }
+        for (int i = 0; i < CT_COUNT; i++) if (ct_in_fifo[i]) { put(buffer + done, 0, 4); done += 4; }
+        for (int i = 0; i < EC_COUNT; i++) if (ec_in_fifo[i]) { put(buffer + done, 0, 4); done += 4; }
         if (io_in_fifo) {
             unsigned int bits = 0;
             for (int i = 0; i < IO_COUNT; i++) bits |= (io_status[i] ? 1u : 0u) << i;
