@@ -1047,6 +1047,7 @@ namespace DataCollectionSystem
                         }
 
                     }
+                    stopReadFile = false;
                     // Only the first recordCount values of dv are written.
                     ExcelHelper.WriteCVS(dv, DateTime.Now, recordCount);
                 }
@@ -1200,7 +1201,7 @@ namespace DataCollectionSystem
                             pwrByte[6] = datas[(i * 8) + 6];
                             pwrByte[7] = datas[(i * 8) + 7];
                             double v = BitConverter.ToDouble(pwrByte, 0);
-                            DrawLineByData(v, v, v);
+                            this.BeginInvoke(new Action(() => DrawLineByData(v, v, v)));
                             recordCount++;
                         }
 

@@ -10,7 +10,8 @@ using ZedGraph;
 namespace DataCollectionSystem.Tests
 {
     // Each test opens the window in a working folder of its own holding
-    // FIFO_Data/G/S/FIFO2024-05-01-120000.cap (25,000 doubles, value i at index i) and notes.txt.
+    // FIFO_Data/G/S/FIFO2024-05-01-120000.cap (25,000 doubles, value i at index i),
+    // FIFO2024-05-01-130000.cap (5,000 doubles of -3.25, shorter than its one-second span) and notes.txt.
     public class NewShow_FIFO_Line_FormTests : IDisposable
     {
         private readonly string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
@@ -23,6 +24,8 @@ namespace DataCollectionSystem.Tests
             Directory.CreateDirectory(group);
             File.WriteAllBytes(Path.Combine(group, "FIFO2024-05-01-120000.cap"),
                 Enumerable.Range(0, 25000).SelectMany(i => BitConverter.GetBytes((double)i)).ToArray());
+            File.WriteAllBytes(Path.Combine(group, "FIFO2024-05-01-130000.cap"),
+                Enumerable.Repeat(-3.25, 5000).SelectMany(BitConverter.GetBytes).ToArray());
             File.WriteAllText(Path.Combine(group, "notes.txt"), "notes");
             Environment.CurrentDirectory = folder;
             form = new NewShow_FIFO_Line_Form();
@@ -41,13 +44,18 @@ namespace DataCollectionSystem.Tests
             return (T)form.Controls.Find(name, true)[0];
         }
 
-        private void SelectRecording()
+        private void SelectRecording(string name = "FIFO2024-05-01-120000")
         {
             TreeView tree = Find<TreeView>("treeView1");
-            tree.SelectedNode = tree.Nodes[0].Nodes[0].Nodes[0];
+            tree.SelectedNode = tree.Nodes[0].Nodes[0].Nodes.Cast<TreeNode>().Single(n => n.Text == name);
         }
 
-        // Waits until the condition holds and then stays so for half a second.
+        private string[] CsvFiles()
+        {
+            return Directory.GetFiles(folder, "*.csv");
+        }
+
+        // Waits, pumping the window's messages, until the condition holds and then stays so for half a second.
         private static void WaitFor(Func<bool> condition)
         {
             DateTime end = DateTime.Now.AddSeconds(120);
@@ -55,6 +63,7 @@ namespace DataCollectionSystem.Tests
             while (steady < 5 && DateTime.Now < end)
             {
                 Thread.Sleep(100);
+                Application.DoEvents();
                 steady = condition() ? steady + 1 : 0;
             }
         }
@@ -67,7 +76,8 @@ namespace DataCollectionSystem.Tests
             TreeNode subgroup = Assert.Single(group.Nodes.Cast<TreeNode>());
             Assert.Equal("G", group.Text);
             Assert.Equal("S", subgroup.Text);
-            Assert.Equal(new[] { "FIFO2024-05-01-120000" }, subgroup.Nodes.Cast<TreeNode>().Select(n => n.Text));
+            Assert.Equal(new[] { "FIFO2024-05-01-120000", "FIFO2024-05-01-130000" },
+                subgroup.Nodes.Cast<TreeNode>().Select(n => n.Text).OrderBy(t => t));
 
             SelectRecording();
             Assert.Equal(new DateTime(2024, 5, 1), Find<DateTimePicker>("dateTimePicker1").Value.Date);
@@ -100,10 +110,24 @@ namespace DataCollectionSystem.Tests
         {
             SelectRecording();
             Find<Button>("button3").PerformClick();
-            Func<string[]> csv = () => Directory.GetFiles(folder, "*.csv");
-            WaitFor(() => csv().Length == 1 && File.ReadAllLines(csv()[0]).Length == 20000);
-            string file = Assert.Single(csv());
+            WaitFor(() => CsvFiles().Length == 1 && File.ReadAllLines(CsvFiles()[0]).Length == 20000);
+            string file = Assert.Single(CsvFiles());
             Assert.Equal(Enumerable.Range(0, 20000).Select(i => i.ToString()), File.ReadAllLines(file));
+        }
+
+        [Fact]
+        public void ExportOfARecordingShorterThanItsSpanStillLetsViewWaveformPlot()
+        {
+            SelectRecording("FIFO2024-05-01-130000");
+            Find<Button>("button3").PerformClick();
+            WaitFor(() => CsvFiles().Length == 1 && File.ReadAllLines(CsvFiles()[0]).Length == 5000);
+            Assert.Equal(Enumerable.Repeat("-3.25", 5000), File.ReadAllLines(Assert.Single(CsvFiles())));
+
+            IPointList points = Find<ZedGraphControl>("zedGraphControl1").GraphPane.CurveList[0].Points;
+            SelectRecording();
+            Find<Button>("button1").PerformClick();
+            WaitFor(() => points.Count == 20000);
+            Assert.Equal(20000, points.Count);
         }
 
         [Fact]
