@@ -1041,12 +1041,11 @@ namespace DataCollectionSystem
                         if (recordCount == recordNumber)
                         {
                             fifoRead2.CloseFile();
-                            // Clearing the flag lets a later ShowLine read again.
-                            stopReadFile = false;
                             break;
                         }
 
                     }
+                    // Clearing the flag lets a later ShowLine read again.
                     stopReadFile = false;
                     // Only the first recordCount values of dv are written.
                     ExcelHelper.WriteCVS(dv, DateTime.Now, recordCount);
