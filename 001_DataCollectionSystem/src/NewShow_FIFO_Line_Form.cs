@@ -823,12 +823,12 @@ namespace DataCollectionSystem
                 this.numericUpDown1.Value = decimal.Parse(str.Split('-')[3].Substring(0, 2));
                 this.numericUpDown2.Value = decimal.Parse(str.Split('-')[3].Substring(2, 2));
                 this.numericUpDown3.Value = decimal.Parse(str.Split('-')[3].Substring(4, 2));
-                this.numericUpDown6.Value = numericUpDown1.Value;
-                this.numericUpDown5.Value = numericUpDown2.Value;
-                // The end is set one second after the start. At second 59 the value 60 exceeds the
-                // control's Maximum of 59, so the assignment throws and the end second keeps its
-                // old value.
-                this.numericUpDown4.Value = numericUpDown3.Value + 1;
+                // The end is set one second after the start, carried into the minute, hour and day.
+                DateTime end = DateTime.Parse(dateTimeString).Add(new TimeSpan((int)numericUpDown1.Value, (int)numericUpDown2.Value, (int)numericUpDown3.Value + 1));
+                this.dateTimePicker2.Value = end.Date;
+                this.numericUpDown6.Value = end.Hour;
+                this.numericUpDown5.Value = end.Minute;
+                this.numericUpDown4.Value = end.Second;
             }
             catch
             {
@@ -989,7 +989,7 @@ namespace DataCollectionSystem
                 // The one-second pause gives a running ShowLine time to see stopReadFile and close
                 // its reader before the same file is opened again.
                 System.Threading.Thread.Sleep(1000);
-                NewShow_FIFO_Line_Form.recordCount = 0;
+                int recordCount = 0;
                 NewShow_FIFO_Line_Form.fileCount = 1;
                 string startTime = string.Format("{0} {1}:{2}:{3}", this.dateTimePicker1.Text, this.numericUpDown1.Value, this.numericUpDown2.Value, this.numericUpDown3.Value);
                 string endTime = string.Format("{0} {1}:{2}:{3}", this.dateTimePicker2.Text, this.numericUpDown6.Value, this.numericUpDown5.Value, this.numericUpDown4.Value);
@@ -1018,7 +1018,7 @@ namespace DataCollectionSystem
                             fifoRead2.CloseFile();
                             break;
                         }
-                        for (int i = 0; i < (datas.Length / 8); i++)
+                        for (int i = 0; i < (datas.Length / 8) && recordCount < recordNumber; i++)
                         {
                             byte[] pwrByte = new byte[8];
                             pwrByte[0] = datas[i * 8];
@@ -1030,9 +1030,8 @@ namespace DataCollectionSystem
                             pwrByte[6] = datas[(i * 8) + 6];
                             pwrByte[7] = datas[(i * 8) + 7];
                             double v = BitConverter.ToDouble(pwrByte, 0);
-                            // dv holds recordNumber values. A value beyond that throws
-                            // IndexOutOfRangeException, which the outer catch shows in a message
-                            // box. dc receives the same values as dv.
+                            // dv holds recordNumber values; the loop stops there, even mid-chunk.
+                            // dc receives the same values as dv.
                             dv[recordCount] = v;
                             dc[recordCount] = v;
                             recordCount++;
@@ -1140,8 +1139,8 @@ namespace DataCollectionSystem
         {
             try
             {
-                // recordCount and fileCount are static, shared by all instances and by the export
-                // thread. Each read resets them before counting.
+                // recordCount and fileCount are static, shared by all instances; the export thread
+                // counts in its own recordCount. Each read resets them before counting.
                 NewShow_FIFO_Line_Form.recordCount = 0;
                 NewShow_FIFO_Line_Form.fileCount = 1;
 
@@ -1183,7 +1182,7 @@ namespace DataCollectionSystem
                         }
                         // Each value is 8 bytes read as a double in the machine's byte order. A
                         // trailing piece shorter than 8 bytes in a chunk is skipped.
-                        for (int i = 0; i < (datas.Length / 8); i++)
+                        for (int i = 0; i < (datas.Length / 8) && recordCount < recordNumber; i++)
                         {
                             if (this.stopReadFile)
                             {
@@ -1204,11 +1203,9 @@ namespace DataCollectionSystem
                             recordCount++;
                         }
 
-                        // This is checked only after a whole chunk, so reading stops here only
-                        // when a chunk ends exactly on recordNumber. Otherwise it runs until the
-                        // reader returns null or an empty array. Reading always starts at the
-                        // first value of the file; the chosen times set only how many values are
-                        // wanted.
+                        // The loop above stops at recordNumber, even mid-chunk, so reading ends
+                        // here. Reading always starts at the first value of the file; the chosen
+                        // times set only how many values are wanted.
                         if (recordCount == recordNumber)
                         {
                             fifoRead.CloseFile();
@@ -1218,9 +1215,10 @@ namespace DataCollectionSystem
                     }
                 }
             }
-            catch
+            catch (Exception ex)
             {
                 fifoRead.CloseFile();
+                MessageBox.Show(ex.Message);
             }
         }
 

@@ -136,8 +136,9 @@ namespace DataCollectionSystem.DLL
         {
             // Spaces are removed first, so "0A FF" and "0AFF" give the same bytes.
             hexString = hexString.Replace(" ", "");
+            // An odd last digit stands alone, so "ABC" gives 0xAB, 0x0C.
             if ((hexString.Length % 2) != 0)
-                hexString += " ";
+                hexString = hexString.Insert(hexString.Length - 1, "0");
             byte[] returnBytes = new byte[hexString.Length / 2];
             for (int i = 0; i < returnBytes.Length; i++)
                 returnBytes[i] = Convert.ToByte(hexString.Substring(i * 2, 2), 16);

@@ -18,6 +18,7 @@ namespace DataCollectionSystem.DLL
         //端口連接
         public void Connection(string hostName, int port)   
         {
+            DisConnection();
             IP = IPAddress.Parse(hostName);
             hostEP = new IPEndPoint(IP, port);
             clientSocket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
@@ -33,17 +34,20 @@ namespace DataCollectionSystem.DLL
             catch (SocketException ex)
             {
                 IPConnect = 0;
+                clientSocket.Close();
+                clientSocket = null;
                 throw ex;
             }
         }
         //端口斷開連接
         public void DisConnection()                              
         {
-            // The socket is only shut down while the shared flag reports a connection.
-            if (IPConnect == 1)
+            // Only this instance's own open socket is shut down.
+            if (clientSocket != null)
             {
                 clientSocket.Shutdown(SocketShutdown.Both);      //禁用Socket的發送和接收
                 clientSocket.Close();                            //關閉Socket，并釋放所有的內存
+                clientSocket = null;
                 IPConnect = 0;
             }
         }
@@ -69,16 +73,12 @@ namespace DataCollectionSystem.DLL
             {
                 return false;
             }
-            // The reply is not awaited by length. After the pause, only what has already arrived
-            // is read. Late bytes stay in the socket and are read as part of the next command's
-            // reply.
+            // The whole reply is read by the length in its header, so a late reply is awaited
+            // (up to the receive timeout) and never left for the next command.
             Thread.Sleep(20);//延時20毫秒以上
-            int len = 0;
             try
             {
-                len = clientSocket.Available;
-                byte[] bytResponse = new byte[len];
-                clientSocket.Receive(bytResponse, len, SocketFlags.None);
+                byte[] bytResponse = ReceiveReply();
                 string strReceive = string.Empty;
                 for (int i = 0; i < bytResponse.Length; i++)
                 {
@@ -111,12 +111,9 @@ namespace DataCollectionSystem.DLL
                 return false;
             }
             Thread.Sleep(20);//延時20毫秒以上
-            int len = 0;
             try
             {
-                len = clientSocket.Available;
-                byte[] bytResponse = new byte[len];
-                clientSocket.Receive(bytResponse, len, SocketFlags.None);
+                byte[] bytResponse = ReceiveReply();
                 string strReceive = string.Empty;
                 for (int i = 0; i < bytResponse.Length; i++)
                 {
@@ -147,12 +144,9 @@ namespace DataCollectionSystem.DLL
                 return false;
             }
             Thread.Sleep(20);//延時20毫秒以上
-            int len = 0;
             try
             {
-                len = clientSocket.Available;
-                byte[] bytResponse = new byte[len];
-                clientSocket.Receive(bytResponse, len, SocketFlags.None);
+                byte[] bytResponse = ReceiveReply();
                 string strReceive = string.Empty;
                 for (int i = 0; i < bytResponse.Length; i++)
                 {
@@ -184,12 +178,9 @@ namespace DataCollectionSystem.DLL
                 return false;
             }
             Thread.Sleep(20);//延時20毫秒以上
-            int len = 0;
             try
             {
-                len = clientSocket.Available;
-                byte[] bytResponse = new byte[len];
-                clientSocket.Receive(bytResponse, len, SocketFlags.None);
+                byte[] bytResponse = ReceiveReply();
                 string strReceive = string.Empty;
                 for (int i = 0; i < bytResponse.Length; i++)
                 {
@@ -220,12 +211,9 @@ namespace DataCollectionSystem.DLL
                 return false;
             }
             Thread.Sleep(20);//延時20毫秒以上
-            int len = 0;
             try
             {
-                len = clientSocket.Available;
-                byte[] bytResponse = new byte[len];
-                clientSocket.Receive(bytResponse, len, SocketFlags.None);
+                byte[] bytResponse = ReceiveReply();
                 string strReceive = string.Empty;
                 for (int i = 0; i < bytResponse.Length; i++)
                 {
@@ -263,12 +251,9 @@ namespace DataCollectionSystem.DLL
                 return null;
             }
             Thread.Sleep(20);//延時20毫秒以上
-            int len = 0;
             try
             {
-                len = clientSocket.Available;
-                byte[] bytResponse = new byte[len];
-                clientSocket.Receive(bytResponse, len, SocketFlags.None);
+                byte[] bytResponse = ReceiveReply();
                 string strReceive = string.Empty;
                 for (int i = 0; i < bytResponse.Length; i++)
                 {
@@ -323,12 +308,9 @@ namespace DataCollectionSystem.DLL
                 return 0;
             }
             Thread.Sleep(20);//延時20毫秒以上
-            int len = 0;
             try
             {
-                len = clientSocket.Available;
-                byte[] bytResponse = new byte[len];
-                clientSocket.Receive(bytResponse, len, SocketFlags.None);
+                byte[] bytResponse = ReceiveReply();
                 string strReceive = string.Empty;
                 for (int i = 0; i < bytResponse.Length; i++)
                 {
@@ -411,12 +393,9 @@ namespace DataCollectionSystem.DLL
                 return false;
             }
             Thread.Sleep(20);//延時20毫秒以上
-            int len = 0;
             try
             {
-                len = clientSocket.Available;
-                byte[] bytResponse = new byte[len];
-                clientSocket.Receive(bytResponse, len, SocketFlags.None);
+                byte[] bytResponse = ReceiveReply();
                 string strReceive = string.Empty;
                 for (int i = 0; i < bytResponse.Length; i++)
                 {
@@ -459,12 +438,9 @@ namespace DataCollectionSystem.DLL
                 return false;
             }
             Thread.Sleep(20);//延時20毫秒以上
-            int len = 0;
             try
             {
-                len = clientSocket.Available;
-                byte[] bytResponse = new byte[len];
-                clientSocket.Receive(bytResponse, len, SocketFlags.None);
+                byte[] bytResponse = ReceiveReply();
                 string strReceive = string.Empty;
                 for (int i = 0; i < bytResponse.Length; i++)
                 {
@@ -509,12 +485,9 @@ namespace DataCollectionSystem.DLL
                 return false;
             }
             Thread.Sleep(20);//延時20毫秒以上
-            int len = 0;
             try
             {
-                len = clientSocket.Available;
-                byte[] bytResponse = new byte[len];
-                clientSocket.Receive(bytResponse, len, SocketFlags.None);
+                byte[] bytResponse = ReceiveReply();
                 string strReceive = string.Empty;
                 for (int i = 0; i < bytResponse.Length; i++)
                 {
@@ -533,12 +506,12 @@ namespace DataCollectionSystem.DLL
 
         public bool SetDIORegister2(byte bit1, byte bit2)
         {
-            byte[] byt = new byte[17];
+            byte[] byt = new byte[12];
 
             byt[0] = 0x00; byt[1] = 0x00; byt[2] = 0x00; byt[3] = 0x00;
-            // Function 0x06 writes a single register, 0x0025. The length 0x07 is 6 bytes of
-            // request plus the unit id.
-            byt[4] = 0x00; byt[5] = 0x07; byt[6] = 0x01; byt[7] = 0x06;
+            // Function 0x06 writes a single register, 0x0025. The length 0x06 counts the unit id,
+            // function, address (2) and value (2).
+            byt[4] = 0x00; byt[5] = 0x06; byt[6] = 0x01; byt[7] = 0x06;
             byt[8] = 0x00; byt[9] = 0x25; byt[10] = 0x00; byt[11] = 0xFF;
 
 
@@ -551,12 +524,9 @@ namespace DataCollectionSystem.DLL
                 return false;
             }
             Thread.Sleep(20);//延時20毫秒以上
-            int len = 0;
             try
             {
-                len = clientSocket.Available;
-                byte[] bytResponse = new byte[len];
-                clientSocket.Receive(bytResponse, len, SocketFlags.None);
+                byte[] bytResponse = ReceiveReply();
                 string strReceive = string.Empty;
                 for (int i = 0; i < bytResponse.Length; i++)
                 {
@@ -569,6 +539,22 @@ namespace DataCollectionSystem.DLL
                 return true;
             }
             catch (Exception) { return false; }
+        }
+        //按報文頭中的長度接收一條完整的回覆
+        private byte[] ReceiveReply()
+        {
+            byte[] reply = new byte[6];
+            int received = 0;
+            while (received < reply.Length)
+            {
+                int n = clientSocket.Receive(reply, received, reply.Length - received, SocketFlags.None);
+                if (n == 0)
+                    throw new SocketException((int)SocketError.ConnectionReset);
+                received += n;
+                if (received == 6)
+                    Array.Resize(ref reply, 6 + reply[4] * 256 + reply[5]);
+            }
+            return reply;
         }
     }
 }

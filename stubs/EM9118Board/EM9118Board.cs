@@ -4,8 +4,7 @@
 // for any unit id; any other function gets exception 01. The registers stand for the board's
 // settings, analog inputs and digital inputs: a test sets them through Registers, and the
 // command line as address=value pairs.
-// Each chunk that arrives is taken as one request and bytes past its frame are dropped,
-// since the helper sends every request in one send and pads some frames with zeros.
+// Requests are taken from the stream one frame at a time, by the length in their header.
 //   mono EM9118Board.exe <port> [address=value ...]   (numbers decimal or 0x hex)
 using System;
 using System.Net;
@@ -49,12 +48,14 @@ namespace EM9118Board
             using (client)
             using (NetworkStream stream = client.GetStream())
             {
-                byte[] buffer = new byte[260];
+                byte[] buffer = new byte[6 + 65535];
                 try
                 {
-                    int n;
-                    while ((n = stream.Read(buffer, 0, buffer.Length)) > 0)
+                    while (ReadFully(stream, buffer, 0, 6))
                     {
+                        int n = 6 + ((buffer[4] << 8) | buffer[5]);
+                        if (!ReadFully(stream, buffer, 6, n - 6))
+                            break;
                         byte[] reply = Answer(buffer, n);
                         if (reply != null)
                             stream.Write(reply, 0, reply.Length);
@@ -62,6 +63,19 @@ namespace EM9118Board
                 }
                 catch (System.IO.IOException) { }
             }
+        }
+
+        private static bool ReadFully(NetworkStream stream, byte[] buffer, int offset, int count)
+        {
+            while (count > 0)
+            {
+                int n = stream.Read(buffer, offset, count);
+                if (n == 0)
+                    return false;
+                offset += n;
+                count -= n;
+            }
+            return true;
         }
 
         /// <summary>

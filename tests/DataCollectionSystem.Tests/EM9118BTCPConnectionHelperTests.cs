@@ -2,6 +2,8 @@ using System;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading;
+using System.Threading.Tasks;
 using DataCollectionSystem.DLL;
 using EM9118Board;
 using Xunit;
@@ -48,6 +50,15 @@ namespace DataCollectionSystem.Tests
             Assert.Equal(0, EM9118BTCPConnectionHelper.IPConnect);
             helper.DisConnection();
             Assert.Equal(0, EM9118BTCPConnectionHelper.IPConnect);
+
+            // Another helper's connection is neither closed nor broken by this one's.
+            EM9118BTCPConnectionHelper other = new EM9118BTCPConnectionHelper();
+            other.Connection("127.0.0.1", port);
+            helper.DisConnection();
+            Assert.Equal(1, EM9118BTCPConnectionHelper.IPConnect);
+            Assert.True(other.SetADRanger(3));
+            Assert.Equal(3, board.Registers[0x000A]);
+            other.DisConnection();
         }
 
         [Fact]
@@ -81,6 +92,15 @@ namespace DataCollectionSystem.Tests
             Array.Copy(codes, 0, board.Registers, 0x0064, 6);
             float[] mv = helper.AdReadOnceCode(0x00, 0x64, 6);
             Assert.Equal(new[] { 0f, 499.96f, 1000f, 2500.04f, 4000f, 5000f }, mv, new MillivoltComparer());
+
+            // The board answers later than the helper's 20 ms pause: the reply is still this read's.
+            Monitor.Enter(board.Registers);
+            Task<float[]> late = Task.Run(() => helper.AdReadOnceCode(0x00, 0x64, 6));
+            Thread.Sleep(100);
+            Monitor.Exit(board.Registers);
+            Assert.Equal(mv, late.Result);
+            board.Registers[0x0064] = 65535;
+            Assert.Equal(5000f, helper.AdReadOnceCode(0x00, 0x64, 6)[0], new MillivoltComparer());
             Assert.Null(helper.AdReadOnceCode(0x00, 0x64, 5));
         }
 

@@ -11,7 +11,7 @@ namespace DataCollectionSystem.Tests
 {
     // Each test opens the window in a working folder of its own holding
     // FIFO_Data/G/S/FIFO2024-05-01-120000.cap (25,000 doubles, value i at index i),
-    // FIFO2024-05-01-130000.cap (5,000 doubles of -3.25, shorter than its one-second span) and notes.txt.
+    // FIFO2024-05-01-235959.cap (5,000 doubles of -3.25, shorter than its one-second span) and notes.txt.
     public class NewShow_FIFO_Line_FormTests : IDisposable
     {
         private readonly string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
@@ -24,7 +24,7 @@ namespace DataCollectionSystem.Tests
             Directory.CreateDirectory(group);
             File.WriteAllBytes(Path.Combine(group, "FIFO2024-05-01-120000.cap"),
                 Enumerable.Range(0, 25000).SelectMany(i => BitConverter.GetBytes((double)i)).ToArray());
-            File.WriteAllBytes(Path.Combine(group, "FIFO2024-05-01-130000.cap"),
+            File.WriteAllBytes(Path.Combine(group, "FIFO2024-05-01-235959.cap"),
                 Enumerable.Repeat(-3.25, 5000).SelectMany(BitConverter.GetBytes).ToArray());
             File.WriteAllText(Path.Combine(group, "notes.txt"), "notes");
             Environment.CurrentDirectory = folder;
@@ -76,7 +76,7 @@ namespace DataCollectionSystem.Tests
             TreeNode subgroup = Assert.Single(group.Nodes.Cast<TreeNode>());
             Assert.Equal("G", group.Text);
             Assert.Equal("S", subgroup.Text);
-            Assert.Equal(new[] { "FIFO2024-05-01-120000", "FIFO2024-05-01-130000" },
+            Assert.Equal(new[] { "FIFO2024-05-01-120000", "FIFO2024-05-01-235959" },
                 subgroup.Nodes.Cast<TreeNode>().Select(n => n.Text).OrderBy(t => t));
 
             SelectRecording();
@@ -85,6 +85,11 @@ namespace DataCollectionSystem.Tests
             Assert.Equal(new[] { 12m, 0m, 0m, 12m, 0m, 1m },
                 new[] { "numericUpDown1", "numericUpDown2", "numericUpDown3", "numericUpDown6", "numericUpDown5", "numericUpDown4" }
                     .Select(name => Find<NumericUpDown>(name).Value));
+
+            SelectRecording("FIFO2024-05-01-235959");
+            Assert.Equal(new DateTime(2024, 5, 2), Find<DateTimePicker>("dateTimePicker2").Value.Date);
+            Assert.Equal(new[] { 0m, 0m, 0m }, new[] { "numericUpDown6", "numericUpDown5", "numericUpDown4" }
+                .Select(name => Find<NumericUpDown>(name).Value));
         }
 
         [Fact]
@@ -118,7 +123,7 @@ namespace DataCollectionSystem.Tests
         [Fact]
         public void ExportOfARecordingShorterThanItsSpanStillLetsViewWaveformPlot()
         {
-            SelectRecording("FIFO2024-05-01-130000");
+            SelectRecording("FIFO2024-05-01-235959");
             Find<Button>("button3").PerformClick();
             WaitFor(() => CsvFiles().Length == 1 && File.ReadAllLines(CsvFiles()[0]).Length == 5000);
             Assert.Equal(Enumerable.Repeat("-3.25", 5000), File.ReadAllLines(Assert.Single(CsvFiles())));
@@ -128,6 +133,21 @@ namespace DataCollectionSystem.Tests
             Find<Button>("button1").PerformClick();
             WaitFor(() => points.Count == 20000);
             Assert.Equal(20000, points.Count);
+        }
+
+        [Fact]
+        public void AnEmptySpanExportsAndPlotsNothing()
+        {
+            SelectRecording();
+            Find<NumericUpDown>("numericUpDown4").Value = 0;
+            Find<Button>("button3").PerformClick();
+            WaitFor(() => CsvFiles().Length == 1);
+            Assert.Empty(File.ReadAllLines(Assert.Single(CsvFiles())));
+
+            IPointList points = Find<ZedGraphControl>("zedGraphControl1").GraphPane.CurveList[0].Points;
+            Find<Button>("button1").PerformClick();
+            WaitFor(() => points.Count == 0);
+            Assert.Equal(0, points.Count);
         }
 
         [Fact]
