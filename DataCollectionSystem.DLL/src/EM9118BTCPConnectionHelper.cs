@@ -160,7 +160,7 @@ namespace DataCollectionSystem.DLL
             }
             catch (Exception) { return false; }
         }
-        public bool SetIODir(byte adGain)
+        public bool SetIODir(byte ioDir)
         {
             //EM9118 set I/O XREG34 reg.
             byte[] byt = new byte[15];
@@ -168,7 +168,7 @@ namespace DataCollectionSystem.DLL
             byt[4] = 0x00; byt[5] = 0x09; byt[6] = 0x01; byt[7] = 0x10;
             byt[8] = 0x00; byt[9] = 0x22; byt[10] = 0x00; byt[11] = 0x01;
             // The register takes 0x00 or 0x01 in its low byte.
-            byt[12] = 0x02; byt[13] = 0x00; byt[14] = adGain;//0x00 or 0x01
+            byt[12] = 0x02; byt[13] = 0x00; byt[14] = ioDir;//0x00 or 0x01
             try
             {
                 clientSocket.Send(byt, byt.Length, SocketFlags.None);
@@ -412,21 +412,21 @@ namespace DataCollectionSystem.DLL
 
         public bool EM9118_DaSetOutMode(int chNo, int codeOrVal, int rangeInx)
         {
-            byte bytFuncCode;
+            byte bytRegAddress;
             // As in EM9118_DaSet, 2 picks one register and every other value picks the second.
             if (chNo == 2)
             {
-                bytFuncCode = 0x3A;
+                bytRegAddress = 0x3A;
             }
             else
             {
-                bytFuncCode = 0x3C;
+                bytRegAddress = 0x3C;
             }
             //EM9118 Set Analog Out mode
             byte[] byt = new byte[15];
             byt[0] = 0x00; byt[1] = 0x00; byt[2] = 0x00; byt[3] = 0x00;
             byt[4] = 0x00; byt[5] = 0x09; byt[6] = 0x01; byt[7] = 0x10;
-            byt[8] = 0x00; byt[9] = bytFuncCode; byt[10] = 0x00; byt[11] = 0x01;
+            byt[8] = 0x00; byt[9] = bytRegAddress; byt[10] = 0x00; byt[11] = 0x01;
             // Both ints are cast to byte, so only their low 8 bits are sent.
             byt[12] = 0x02; byt[13] = (byte)codeOrVal; byt[14] = (byte)rangeInx;
             try
@@ -458,21 +458,21 @@ namespace DataCollectionSystem.DLL
 
         public bool EM9118_DaSet(int chNo, int daValue)
         {
-            byte bytFuncCode;
+            byte bytRegAddress;
             // Channel 2 selects one register. Any other channel number selects the other.
             if (chNo == 2)
             {
-                bytFuncCode = 0x1A;
+                bytRegAddress = 0x1A;
             }
             else
             {
-                bytFuncCode = 0x1C;
+                bytRegAddress = 0x1C;
             }
             //EM9118 SET DA
             byte[] byt = new byte[15];
             byt[0] = 0x00; byt[1] = 0x00; byt[2] = 0x00; byt[3] = 0x00;
             byt[4] = 0x00; byt[5] = 0x09; byt[6] = 0x01; byt[7] = 0x10;
-            byt[8] = 0x00; byt[9] = bytFuncCode; byt[10] = 0x00; byt[11] = 0x01;
+            byt[8] = 0x00; byt[9] = bytRegAddress; byt[10] = 0x00; byt[11] = 0x01;
             // The value is sent big-endian. For example, 0x1234 goes out as 0x12, 0x34. Bits above
             // 16 are dropped by the casts.
             byt[12] = 0x02; byt[13] = (byte)(daValue >> 8); byt[14] = (byte)(daValue);

@@ -12,7 +12,7 @@ namespace DataCollectionSystem
         /// <summary>
         /// 把data的前count个值逐行写入工作目录下的yyyyMMddHHmmss.csv
         /// </summary>
-        public static void WriteCVS(double[] data, DateTime time, int count)
+        public static void WriteCSV(double[] data, DateTime time, int count)
         {
             string path = Path.Combine(Environment.CurrentDirectory, time.ToString("yyyyMMddHHmmss") + ".csv");
             using (StreamWriter writer = new StreamWriter(path))

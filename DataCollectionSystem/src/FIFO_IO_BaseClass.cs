@@ -31,7 +31,7 @@ namespace DataCollectionSystem
         /// <summary>
         /// 读取下一块数据，文件结束或未打开时返回空数组
         /// </summary>
-        public byte[] Rrite_FIFO_DATA()
+        public byte[] Read_FIFO_DATA()
         {
             if (reader == null)
                 return new byte[0];

@@ -452,15 +452,15 @@ namespace DataCollectionSystem
                 // missing folder throws, and its message is shown.
                 string path = Environment.CurrentDirectory + "\\FIFO_Data\\";
                 DirectoryInfo folder = new DirectoryInfo(path);
-                DirectoryInfo[] something = folder.GetDirectories();
-                foreach (DirectoryInfo di in something)
+                DirectoryInfo[] groupFolders = folder.GetDirectories();
+                foreach (DirectoryInfo di in groupFolders)
                 {
                     TreeNode treeNode = new TreeNode();
                     treeNode.Text = di.Name;
                     path = Environment.CurrentDirectory + "\\FIFO_Data\\" + di.Name + "\\";
                     folder = new DirectoryInfo(path);
-                    DirectoryInfo[] somethings = folder.GetDirectories();
-                    foreach (DirectoryInfo dis in somethings)
+                    DirectoryInfo[] subgroupFolders = folder.GetDirectories();
+                    foreach (DirectoryInfo dis in subgroupFolders)
                     {
                         TreeNode treeNode2 = new TreeNode();
                         treeNode2.Text = dis.Name;
@@ -510,7 +510,7 @@ namespace DataCollectionSystem
                 this.button1.Enabled = false;
                 while (true)
                 {
-                    byte[] datas = fifoRead.Rrite_FIFO_DATA();
+                    byte[] datas = fifoRead.Read_FIFO_DATA();
                     if (datas == null)
                     {
 
@@ -938,7 +938,7 @@ namespace DataCollectionSystem
             fifoRead.CloseFile();
             if (fifoRead.InitFIFO_Read_FILE_Stream(filePath))
             {
-                byte[] datas = fifoRead.Rrite_FIFO_DATA();
+                byte[] datas = fifoRead.Read_FIFO_DATA();
                 if (datas == null)
                 {
                     fifoRead.CloseFile();
@@ -1007,7 +1007,7 @@ namespace DataCollectionSystem
                     double[] dc = new double[recordNumber];
                     while (true)
                     {
-                        byte[] datas = fifoRead2.Rrite_FIFO_DATA();
+                        byte[] datas = fifoRead2.Read_FIFO_DATA();
                         if (datas == null)
                         {
                             fifoRead2.CloseFile();
@@ -1047,7 +1047,7 @@ namespace DataCollectionSystem
                     // Clearing the flag lets a later ShowLine read again.
                     stopReadFile = false;
                     // Only the first recordCount values of dv are written.
-                    ExcelHelper.WriteCVS(dv, DateTime.Now, recordCount);
+                    ExcelHelper.WriteCSV(dv, DateTime.Now, recordCount);
                 }
                 else
                 {
@@ -1071,43 +1071,43 @@ namespace DataCollectionSystem
                 int max = 0;
                 // comboBox3 is a DropDownList, so once an index is set its text is always one of
                 // the listed values.
-                int evertyGreadTime = int.Parse(comboBox3.Text);
-                double minorStep = evertyGreadTime / 10d;
+                int everyGridTime = int.Parse(comboBox3.Text);
+                double minorStep = everyGridTime / 10d;
                 if (max == 0)
                 {
-                    // At 20 values per ms, the axis spans ten divisions of evertyGreadTime ms
+                    // At 20 values per ms, the axis spans ten divisions of everyGridTime ms
                     // each. At 1000 ms, maxPoint = 1000 * 2 * 100 = 200000 and minorStep = 1000 /
                     // 5 * 100 = 20000, giving 200000 / 20000 = 10 divisions of 20000 points.
-                    maxPoint = evertyGreadTime * 2 * 100;
-                    minorStep = evertyGreadTime / 5d * 100;
+                    maxPoint = everyGridTime * 2 * 100;
+                    minorStep = everyGridTime / 5d * 100;
                 }
                 else if (max == 1)
                 {
-                    maxPoint = evertyGreadTime * 2 * 5;
-                    minorStep = evertyGreadTime / 10d * 5;
+                    maxPoint = everyGridTime * 2 * 5;
+                    minorStep = everyGridTime / 10d * 5;
 
                 }
                 else if (max == 2)
                 {
-                    maxPoint = evertyGreadTime * 2 * 2;
-                    minorStep = evertyGreadTime / 10d * 2;
+                    maxPoint = everyGridTime * 2 * 2;
+                    minorStep = everyGridTime / 10d * 2;
                 }
                 else if (max == 3)
                 {
-                    maxPoint = evertyGreadTime * 2;
+                    maxPoint = everyGridTime * 2;
                 }
                 else
                 {
-                    maxPoint = evertyGreadTime * 2 / 10;
-                    minorStep = evertyGreadTime / 10d * 0.1;
+                    maxPoint = everyGridTime * 2 / 10;
+                    minorStep = everyGridTime / 10d * 0.1;
                 }
                 GraphPane pane = this.zedGraphControl1.GraphPane;
                 // Values of 1000 or more are shown in whole seconds by integer division, so 60000
                 // becomes "60s/格".
-                if (evertyGreadTime < 1000)
-                    pane.XAxis.Title.Text = string.Format("{0}ms/格", evertyGreadTime);
+                if (everyGridTime < 1000)
+                    pane.XAxis.Title.Text = string.Format("{0}ms/格", everyGridTime);
                 else
-                    pane.XAxis.Title.Text = string.Format("{0}s/格", evertyGreadTime / 1000);
+                    pane.XAxis.Title.Text = string.Format("{0}s/格", everyGridTime / 1000);
                 //设置x轴时间范围
                 pane.XAxis.Scale.Min = 0;
                 pane.XAxis.Scale.Max = maxPoint;
@@ -1169,7 +1169,7 @@ namespace DataCollectionSystem
                             fifoRead.CloseFile();
                             return;
                         }
-                        byte[] datas = fifoRead.Rrite_FIFO_DATA();
+                        byte[] datas = fifoRead.Read_FIFO_DATA();
                         if (datas == null)
                         {
                             fifoRead.CloseFile();

@@ -11,14 +11,14 @@ namespace DataCollectionSystem.Tests
             string path = Path.GetTempFileName();
             File.WriteAllBytes(path, new byte[170]);
             FIFO_IO_BaseClass reader = new FIFO_IO_BaseClass();
-            Assert.Empty(reader.Rrite_FIFO_DATA());
+            Assert.Empty(reader.Read_FIFO_DATA());
             Assert.True(reader.InitFIFO_Read_FILE_Stream(path));
-            Assert.Equal(160, reader.Rrite_FIFO_DATA().Length);
-            Assert.Equal(10, reader.Rrite_FIFO_DATA().Length);
-            Assert.Empty(reader.Rrite_FIFO_DATA());
+            Assert.Equal(160, reader.Read_FIFO_DATA().Length);
+            Assert.Equal(10, reader.Read_FIFO_DATA().Length);
+            Assert.Empty(reader.Read_FIFO_DATA());
             reader.CloseFile();
             reader.CloseFile();
-            Assert.Empty(reader.Rrite_FIFO_DATA());
+            Assert.Empty(reader.Read_FIFO_DATA());
             File.Delete(path);
             Assert.False(reader.InitFIFO_Read_FILE_Stream(path));
         }
