@@ -65,7 +65,7 @@ namespace DataCollectionSystem.DLL
             {
                 // Each byte is inserted at the front, so the little-endian bytes come out
                 // big-endian. For example, 1.0f gives "3F800000".
-                sb.Insert(0, toHexString((int)(bData[i] & 0xFF), 2));
+                sb.Insert(0, toHexString(bData[i] & 0xFF, 2));
             }
             return sb.ToString();
             #endregion
@@ -79,7 +79,6 @@ namespace DataCollectionSystem.DLL
             #region
             if (data.Length < 8 || data.Length > 8)
                 return 0;
-            float fReturn;
             byte[] bData = new byte[4];
             for (int i = 0; i < 4; i++)
             {
@@ -87,8 +86,7 @@ namespace DataCollectionSystem.DLL
                 // 1.0f. Input of any length other than 8 returns 0.
                 bData[i] = Convert.ToByte(data.Substring((3 - i) * 2, 2), 16);
             }
-            fReturn = BitConverter.ToSingle(bData, 0);
-            return fReturn;
+            return BitConverter.ToSingle(bData, 0);
             #endregion
         }
         
@@ -124,8 +122,7 @@ namespace DataCollectionSystem.DLL
             // The 23 mantissa bits are divided by 2^23 to give the fraction added to the implicit
             // leading 1.
             float x3 = (hi1 * 0x10000 + x2) / 8388608f; // 0x800000
-            float rData = (float)Math.Pow(-1, sign) * (float)Math.Pow(2, bexp - 127) * (x3 + 1);
-            return rData;
+            return (float)Math.Pow(-1, sign) * (float)Math.Pow(2, bexp - 127) * (x3 + 1);
             #endregion
         }
 
@@ -239,8 +236,7 @@ namespace DataCollectionSystem.DLL
             {
                 System.Text.ASCIIEncoding asciiEncoding = new System.Text.ASCIIEncoding();
                 byte[] byteArray = new byte[] { (byte)asciiCode };
-                string strCharacter = asciiEncoding.GetString(byteArray);
-                return (strCharacter);
+                return asciiEncoding.GetString(byteArray);
             }
             else
             {

@@ -282,7 +282,6 @@ namespace DataCollectionSystem.DLL
                 int tVal6 = (bytResponse[19] * 256) + bytResponse[20];
                 bResult[5] = (float)(tVal6 * 5000.0 / 65535.0);
                 strReceive = strReceive.ToUpper();
-                string strAnswer = string.Format("rx={0}", strReceive);
                 return bResult;
             }
             catch (Exception) { return null; }

@@ -789,7 +789,6 @@ namespace DataCollectionSystem
                 pane.YAxis.MajorGrid.Color = Color.Black;
                 pane.YAxis.MajorGrid.DashOff = 3.0F;
                 pane.Y2Axis.MajorGrid.DashOff = 3.0F;
-                double x = (double)new ZedGraph.XDate(DateTime.Now);
 
                 zedGraphControl1.AxisChange();
                 // curve3 stays in the pane but is hidden.
